@@ -1,0 +1,102 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using System;
+
+public class OnTriggerEnterSender : MonoBehaviour
+{
+    [SerializeField]
+    private float _countSender = 0;
+    private float _tempCountSender = 0;
+
+    [Serializable]
+    public class EventOnEnter : UnityEvent<Transform>
+    {
+
+    }
+    public OnTriggerEnterSender.EventOnEnter onEnter = new OnTriggerEnterSender.EventOnEnter();
+
+    [Serializable]
+    public class EventOnExit : UnityEvent<Transform>
+    {
+
+    }
+
+    public OnTriggerEnterSender.EventOnExit onExit = new OnTriggerEnterSender.EventOnExit();
+
+    [Serializable]
+    public class EventOnStay : UnityEvent<Transform>
+    {
+
+    }
+    public OnTriggerEnterSender.EventOnStay onStay = new OnTriggerEnterSender.EventOnStay();
+
+    [SerializeField]
+    private bool _isPlayer = true;
+
+    private const string tagPlayer = "Player";
+
+    [SerializeField]
+    private float _timeNextEnter = 5;
+    private float _lastTime;
+    private void OnEnable()
+    {
+    }
+    void OnTriggerEnter(Collider other)
+    {
+
+        if (enabled && _countSender != 0)
+        {
+            if (_tempCountSender < _countSender)
+            {
+                if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
+                {
+                    _lastTime = Time.time;
+
+                    if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
+                    {
+                        onEnter.Invoke(other.transform);
+                    }
+                }
+            }
+            _tempCountSender++;
+        }
+    }
+    void OnTriggerExit(Collider other)
+    {
+        if (enabled)
+        {
+            if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
+            {
+                _lastTime = Time.time;
+                if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
+                {
+
+
+                    onExit.Invoke(other.transform);
+
+                }
+            }
+        }
+
+    }
+    void OnTriggerStay(Collider other)
+    {
+        if (enabled)
+        {
+            if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
+            {
+                _lastTime = Time.time;
+
+                if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
+                {
+
+
+                    onStay.Invoke(other.transform);
+
+                }
+            }
+        }
+
+    }
+}
