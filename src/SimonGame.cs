@@ -139,6 +139,7 @@ public class SimonGame : MonoBehaviour
     {
         _timerBomb = FindObjectOfType<TimerBomb>();
         MakeActionsClick(_panelButtons);
+        Invoke("StartGame", _deleayStart);
     }
     public void StartGame()
     {
