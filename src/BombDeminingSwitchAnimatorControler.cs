@@ -30,7 +30,7 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
         listBones = new List<DataBone>();
         Animator _animator = GetComponent<Animator>();
         var names = System.Enum.GetValues(typeof(HumanBodyBones));
-        for (int i = 0; i < names.Length; i++)
+        for (int i = 0; i < names.Length - 1; i++)
         {
             HumanBodyBones humanBodyBones = (HumanBodyBones)i;
             var bone = _animator.GetBoneTransform(humanBodyBones);

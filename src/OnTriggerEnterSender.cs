@@ -45,18 +45,14 @@ public class OnTriggerEnterSender : MonoBehaviour
     void OnTriggerEnter(Collider other)
     {
 
-        if (enabled && _countSender != 0)
+        if (enabled && _countSender != 0 && _isPlayer && other.transform.root.CompareTag(tagPlayer))
         {
             if (_tempCountSender < _countSender)
             {
                 if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
                 {
                     _lastTime = Time.time;
-
-                    if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
-                    {
-                        onEnter.Invoke(other.transform);
-                    }
+                    onEnter.Invoke(other.transform);
                 }
             }
             _tempCountSender++;
@@ -64,37 +60,24 @@ public class OnTriggerEnterSender : MonoBehaviour
     }
     void OnTriggerExit(Collider other)
     {
-        if (enabled)
+        if (enabled && _isPlayer && other.transform.root.CompareTag(tagPlayer))
         {
             if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
             {
                 _lastTime = Time.time;
-                if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
-                {
-
-
-                    onExit.Invoke(other.transform);
-
-                }
+                onExit.Invoke(other.transform);
             }
         }
 
     }
     void OnTriggerStay(Collider other)
     {
-        if (enabled)
+        if (enabled && _isPlayer && other.transform.root.CompareTag(tagPlayer))
         {
             if (_lastTime == 0 || Time.time - _lastTime >= _timeNextEnter)
             {
                 _lastTime = Time.time;
-
-                if (_isPlayer && other.transform.root.CompareTag(tagPlayer))
-                {
-
-
-                    onStay.Invoke(other.transform);
-
-                }
+                onStay.Invoke(other.transform);
             }
         }
 

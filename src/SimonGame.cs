@@ -152,10 +152,12 @@ public class SimonGame : MonoBehaviour
     }
     private void OnWinGame()
     {
+        _workingCoroutine = true;
         StartCoroutine(ProgressUIUpdate(3, true));
     }
     private void OnGameOver()
     {
+        _workingCoroutine = true;
         StartCoroutine(ProcessGameOver());
     }
     private void OnNextStage(Transform[] buttons)

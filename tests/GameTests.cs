@@ -100,6 +100,7 @@ public class GameTests
         Assert.Equal(shown[2].Take(2), shown[1]);
         Assert.Equal(3, shown[2].Count);
         _scene.Wait(0.1f);
+        _scene.Click(1);
         Assert.Equal("1 2 3", Screen("lamps lit"));
         _scene.Wait(0.5f);
         Assert.Equal("closed", Screen("panel"));
@@ -129,7 +130,9 @@ public class GameTests
         _scene.Click(int.Parse(second[0]));
         float before = _scene.quest.time + Time.time;
         _scene.Click(Wrong(second[1]));
-        _scene.Wait(3);
+        _scene.Wait(1);
+        _scene.Click(Wrong(second[1]));
+        _scene.Wait(2);
         Assert.InRange(_scene.quest.time, before - Time.time - 0.1f, before - Time.time + 0.1f);
         Assert.Single(Watch());
         Assert.InRange(_scene.quest.time, before - Time.time - 15.1f, before - Time.time - 14.9f);

@@ -25,8 +25,8 @@ public class TriggerTests
         sender.onStay.AddListener(t => sent.Add("stay " + t.gameObject.name));
         never.onEnter.AddListener(t => sent.Add("never"));
 
-        // the strangers take the cooldown and the count; the cooldown holds at 2, 7 and 12; the enter at 31 is over the count
-        var touches = new[] { "1 Enter stranger", "2 Enter", "6 Enter", "7 Exit", "11 Exit stranger", "12 Stay", "16 Stay stranger", "21 Exit", "26 Stay", "31 Enter" };
+        // the strangers take neither the cooldown nor the count; the cooldown holds at 4, 6 and 9; the enter at 26 is over the count
+        var touches = new[] { "1 Enter stranger", "2 Enter", "4 Enter", "6 Exit", "7 Exit stranger", "8 Exit", "9 Stay", "13 Stay", "18 Stay stranger", "19 Enter stranger", "20 Enter", "26 Enter" };
         foreach (var touch in touches)
         {
             var words = touch.Split(' ');
@@ -35,6 +35,6 @@ public class TriggerTests
             never.gameObject.SendMessage("OnTriggerEnter", playerCollider);
         }
 
-        Assert.Equal(new[] { "enter Hand", "exit Hand", "stay Hand" }, sent);
+        Assert.Equal(new[] { "enter Hand", "exit Hand", "stay Hand", "enter Hand" }, sent);
     }
 }

@@ -53,7 +53,7 @@ public class Rigidbody : Component
     public bool isKinematic;
 }
 
-public enum HumanBodyBones { Hips, Spine, Chest, Neck, Head }
+public enum HumanBodyBones { Hips, Spine, Chest, Neck, Head, LastBone }
 
 // no clip plays: a clip is its length and the animation event at its end;
 // "" names the entry clip, any other name the trigger that plays it
@@ -78,8 +78,8 @@ public class Animator : Behaviour
 
     public void SetTrigger(string name) => _trigger = name;
 
-    // the descendant named after the bone
-    public Transform GetBoneTransform(HumanBodyBones humanBoneId) =>
+    // the descendant named after the bone; LastBone only counts the bones
+    public Transform GetBoneTransform(HumanBodyBones humanBoneId) => humanBoneId >= HumanBodyBones.LastBone ? throw new IndexOutOfRangeException("no bone " + humanBoneId) :
         gameObject.Hierarchy().Skip(1).FirstOrDefault(g => g.name == humanBoneId.ToString())?.transform;
 
     private void Update()
