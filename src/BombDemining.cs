@@ -75,7 +75,7 @@ public class BombDemining : MonoBehaviour {
         {
             if(_UIGame == null)
             {
-                Destroy(Instantiate(_prefabBigExplosion, _bomb.transform.position, transform.rotation).gameObject, 2f);
+                Destroy(Instantiate(_prefabBigExplosion, _bomb.transform.position, transform.rotation), 2f);
                 return;
             }
             CloseGameWindow();
@@ -84,7 +84,7 @@ public class BombDemining : MonoBehaviour {
             Destroy(_bombDeminingSwitchAnimatorControler);
 
             SetStateInputController(true);
-            Destroy(Instantiate(_prefabBigExplosion, _bomb.transform.position, transform.rotation).gameObject, 2f);
+            Destroy(Instantiate(_prefabBigExplosion, _bomb.transform.position, transform.rotation), 2f);
         }
     }
     private void SetStateInputController(bool state)

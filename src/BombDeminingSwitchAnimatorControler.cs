@@ -68,9 +68,9 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
         
         _onSitDownKnee = onSitDownKnee;
         _onStandingup = onStandingup;
-        _lastAnimatorController = (GetComponent<Animator>()).runtimeAnimatorController;
+        _lastAnimatorController = GetComponent<Animator>().runtimeAnimatorController;
         SaveLastCoordinate();
-        Animator _animator = (GetComponent<Animator>());
+        Animator _animator = GetComponent<Animator>();
         _animator.runtimeAnimatorController = animatorController;
         _animator.speed = 1;
         RestoreLastCoordinate();
@@ -81,7 +81,7 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
     }
     public void FastBackSwitch()
     {
-        (GetComponent<Animator>()).runtimeAnimatorController = _lastAnimatorController;
+        GetComponent<Animator>().runtimeAnimatorController = _lastAnimatorController;
         RestoreLastCoordinate();
     }
     public void OnEndSitDownKnee()
@@ -91,7 +91,7 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
     }
     public void OnEndStendingUp()
     {
-        (GetComponent<Animator>()).runtimeAnimatorController = _lastAnimatorController;
+        GetComponent<Animator>().runtimeAnimatorController = _lastAnimatorController;
         RestoreLastCoordinate();
         _onStandingup();
         Destroy(this);

@@ -14,7 +14,7 @@ public class OnTriggerEnterSender : MonoBehaviour
     {
 
     }
-    public OnTriggerEnterSender.EventOnEnter onEnter = new OnTriggerEnterSender.EventOnEnter();
+    public EventOnEnter onEnter = new EventOnEnter();
 
     [Serializable]
     public class EventOnExit : UnityEvent<Transform>
@@ -22,14 +22,14 @@ public class OnTriggerEnterSender : MonoBehaviour
 
     }
 
-    public OnTriggerEnterSender.EventOnExit onExit = new OnTriggerEnterSender.EventOnExit();
+    public EventOnExit onExit = new EventOnExit();
 
     [Serializable]
     public class EventOnStay : UnityEvent<Transform>
     {
 
     }
-    public OnTriggerEnterSender.EventOnStay onStay = new OnTriggerEnterSender.EventOnStay();
+    public EventOnStay onStay = new EventOnStay();
 
     [SerializeField]
     private bool _isPlayer = true;

@@ -11,10 +11,10 @@ public class PanelLamps : MonoBehaviour {
         {
             _progress = value;
             print("progress : " + gameObject.name + ", " + _progress);
-            int childCount = (transform).childCount;
+            int childCount = transform.childCount;
             for (int i = 0; i < childCount; i++)
             {
-                SelectImage _image = (transform).GetChild(i).GetComponent<SelectImage>();
+                SelectImage _image = transform.GetChild(i).GetComponent<SelectImage>();
                 if (i < _progress)
                 {
                     _image.enabled = true;

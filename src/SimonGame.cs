@@ -215,7 +215,7 @@ public class SimonGame : MonoBehaviour
         {
             if (_panelHint.activeSelf)
             {
-                _panelHint.gameObject.SetActive(false);
+                _panelHint.SetActive(false);
             }
         }
         if (stage > 0)

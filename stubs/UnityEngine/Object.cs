@@ -100,7 +100,6 @@ public class GameObject : Object
     }
 
     public Transform transform { get; private set; }
-    public GameObject gameObject => this;
     public bool activeSelf => _active;
     public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
