@@ -13,15 +13,15 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
     public class DataBone
     {
         public HumanBodyBones humanBodyBones;
-        public Quaternion localRotation;
+        public Quaternion rotation;
         public DataBone(Transform transform, HumanBodyBones humanBodyBones)
         {
             this.humanBodyBones = humanBodyBones;
-            this.localRotation = transform.rotation;
+            this.rotation = transform.rotation;
         }
         public void Set(Transform transform)
         {
-            transform.rotation = localRotation;
+            transform.rotation = rotation;
         }
     }
     List<DataBone> listBones = new List<DataBone>();
@@ -29,8 +29,8 @@ public class BombDeminingSwitchAnimatorControler : MonoBehaviour {
     {
         listBones = new List<DataBone>();
         Animator _animator = GetComponent<Animator>();
-        var names = System.Enum.GetValues(typeof(HumanBodyBones));
-        for (int i = 0; i < names.Length - 1; i++)
+        var values = System.Enum.GetValues(typeof(HumanBodyBones));
+        for (int i = 0; i < values.Length - 1; i++)
         {
             HumanBodyBones humanBodyBones = (HumanBodyBones)i;
             var bone = _animator.GetBoneTransform(humanBodyBones);
