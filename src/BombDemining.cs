@@ -113,9 +113,8 @@ public class BombDemining : MonoBehaviour {
     {
         _UIGame = Instantiate(Resources.Load<GameObject>(_nameresource));
         var _baseQuest = FindObjectOfType<BaseQuest>();
-        float _timeGame = _baseQuest.time;
         var _timerBomb = _UIGame.GetComponentInChildren<TimerBomb>();
-        _timerBomb.SetNewTime(_timeGame);
+        _timerBomb.SetNewTime(_baseQuest.time);
 
         var player = GameObject.FindGameObjectWithTag("Player");
         Destroy(player.GetComponent<AroundToTarget>());

@@ -15,14 +15,14 @@ public class ComixScript : MonoBehaviour
 
 	int currentComixID;
 
-	AudioSource aS;
+	AudioSource music;
 
 	bool comixShown;
 
 	void Start() 
     {
-		aS = GameObject.Find ("MMusic").GetComponent<AudioSource> ();
-		aS.Stop ();
+		music = GameObject.Find ("MMusic").GetComponent<AudioSource> ();
+		music.Stop ();
 		
 		Time.timeScale = 0;
 		LoadComix ();
@@ -46,16 +46,12 @@ public class ComixScript : MonoBehaviour
 	
 	void SaveComix () 
     {
-		int cs;
-		
-		cs = comixShown ? 1 : 0;
-		
-		PlayerPrefs.SetInt ("ComisShown", cs);
+		PlayerPrefs.SetInt ("ComisShown", comixShown ? 1 : 0);
 	}	
 	
 	void LoadComix () 
     {
-		comixShown = PlayerPrefs.GetInt ("ComisShown", 0) == 1 ? true : false;
+		comixShown = PlayerPrefs.GetInt ("ComisShown", 0) == 1;
 	}
 
 	void NextComix ()
@@ -80,7 +76,7 @@ public class ComixScript : MonoBehaviour
 		Time.timeScale = 1;
 		
 		
-		aS.Play ();
+		music.Play ();
 		
 		Destroy (gameObject);
 	}
