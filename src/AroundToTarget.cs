@@ -23,6 +23,6 @@ public class AroundToTarget : MonoBehaviour {
     {
         _target = target;
         _speed = speed;
-        _targetPositon = target.position + (target.rotation * new Vector3(0, -1, 0).normalized * 0.45f);
+        _targetPositon = target.position + (target.rotation * Vector3.down * 0.45f);
     }
 }

@@ -8,6 +8,7 @@ public struct Vector3
     public float x, y, z;
 
     public Vector3(float x, float y, float z) => (this.x, this.y, this.z) = (x, y, z);
+    public static Vector3 down => new Vector3(0, -1, 0);
 
     internal float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
     public Vector3 normalized => magnitude < 1e-5f ? new Vector3() : this * (1 / magnitude);
