@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The jobs, played on the example's scene as the example plays them.
+// The game, played on the example's scene as the example plays them.
 public class GameTests
 {
     private GameScene _scene;
